@@ -85,7 +85,7 @@ namespace ThetaPluginForWin {
             {
                 if (wpd.jsonFormat)
                 {
-                    Console.WriteLine("{\"status\": \"" + Resource.UNKNWON_COMMAND + "\"}");
+                    Console.WriteLine(Resource.UNKNWON_COMMAND);
                 }
                 else
                 {
