@@ -50,7 +50,6 @@ namespace WpdMtpLib
     {
         public const ushort Ok = 0x2001;
         public const ushort OK = Ok;
-        public const ushort GeneralError = 0x2002;
         public const ushort SessionNotOpen = 0x2003;
         public const ushort OperationNotSupported = 0x2005;
         public const ushort InvalidStorageId = 0x2008;
