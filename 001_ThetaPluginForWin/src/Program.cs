@@ -23,11 +23,21 @@ namespace ThetaPluginForWin {
                     }
                     // Fields on a line are tab-separated, so a path or value may contain spaces.
                     var cmdArgs = line.Split('\t');
-                    ProcessCommand(wpd, cmdArgs);
+                    try {
+                        ProcessCommand(wpd, cmdArgs);
+                    } catch (Exception e) when (e is FormatException || e is OverflowException) {
+                        // A handle or value that is not a number in range gets the unknown-command
+                        // reply, which no arguments fall through to, and the loop goes on.
+                        ProcessCommand(wpd, new string[0]);
+                    }
                 }
             } else {
                 // Process one command
-                ProcessCommand(wpd, args);
+                try {
+                    ProcessCommand(wpd, args);
+                } catch (Exception e) when (e is FormatException || e is OverflowException) {
+                    ProcessCommand(wpd, new string[0]);
+                }
             }
         }
 
@@ -46,8 +56,7 @@ namespace ThetaPluginForWin {
                 wpd.GetPluginHandles();
             } else if (args.Length == 2 && args[0].Equals(Resource.GETINFO))
             {
-                // Convert.ToUInt32 throws on non-numeric or out-of-range text, and nothing here
-                // catches it, so a bad handle ends the process even in the command loop.
+                // Convert.ToUInt32 throws on non-numeric or out-of-range text; Main catches it.
                 wpd.GetPluginInfo(Convert.ToUInt32(args[1]));
             } else if (args.Length >= 2 && args[0].Equals(Resource.INSTALL))
             {

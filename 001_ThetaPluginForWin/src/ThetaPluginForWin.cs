@@ -555,10 +555,10 @@ namespace ThetaPluginForWin
             try
             {
                 var parameter = new uint[] { };
-                var response = command.Execute(MtpOperationCode.GscSetPluginInfo, parameter, pid.Payload());
+                var response = command.Execute(MtpOperationCode.GscSetPluginOrders, parameter, pid.Payload());
                 if (response.ResponseCode != MtpResponseCode.Ok)
                 {
-                    writeStatus(Resource.ERROR, string.Format(Resource.COMMAND_EXEC_FAIL, "SetPluginInfo", response.ResponseCode) );
+                    writeStatus(Resource.ERROR, string.Format(Resource.COMMAND_EXEC_FAIL, "SetPluginOrders", response.ResponseCode) );
                     return;
                 }
                 writeStatus(Resource.OK);
@@ -608,6 +608,7 @@ namespace ThetaPluginForWin
             var response = command.Execute(MtpOperationCode.GetDevicePropDesc, new uint[] { 0x5001 });
             if (response.ResponseCode != MtpResponseCode.Ok)
             {
+                command.Close();
                 return ResultCode.DeviceNotFound;
             }
 

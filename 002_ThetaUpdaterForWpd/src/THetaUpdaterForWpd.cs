@@ -129,6 +129,7 @@ namespace ThetaUpdaterForWpd
             if (res.ResponseCode != (ushort)MtpResponseCode.OK)
             {
                 writeMessage(Resource.ERROR, string.Format(Resource.COMMAND_EXEC_FAIL, "GetDeviceInfo", res.ResponseCode));
+                disconnect();
                 return;
             }
             DeviceInfo deviceInfo = new DeviceInfo(res.Data);
@@ -167,6 +168,7 @@ namespace ThetaUpdaterForWpd
             if (res.ResponseCode != (ushort)MtpResponseCode.OK)
             {
                 writeMessage(Resource.ERROR, string.Format(Resource.COMMAND_EXEC_FAIL, "SetPentaxVendorMode", res.ResponseCode));
+                disconnect();
                 return;
             }
 
@@ -302,6 +304,7 @@ namespace ThetaUpdaterForWpd
             if (res.ResponseCode != (ushort)MtpResponseCode.OK)
             {
                 writeMessage(Resource.ERROR, string.Format(Resource.COMMAND_EXEC_FAIL, "SetPentaxVendorMode", res.ResponseCode));
+                disconnect();
                 return;
             }
 
@@ -314,9 +317,11 @@ namespace ThetaUpdaterForWpd
             if (res.ResponseCode != (ushort)MtpResponseCode.OK)
             {
                 writeMessage(Resource.ERROR, string.Format(Resource.COMMAND_EXEC_FAIL, "Reboot", res.ResponseCode));
+                // The camera does not restart, so it is returned to MTP mode.
+                SetPentaxVendorMode(PentaxVendorMode.PentaxVendorModeMTP);
+                disconnect();
                 return;
             }
-            // On an earlier failure the session is left open and vendor mode is not undone.
             disconnect();
 
             writeMessage(Resource.OK);
@@ -341,6 +346,7 @@ namespace ThetaUpdaterForWpd
             if (res.ResponseCode != (ushort)MtpResponseCode.OK)
             {
                 writeMessage(Resource.ERROR, string.Format(Resource.COMMAND_EXEC_FAIL, "SetPentaxVendorMode", res.ResponseCode));
+                disconnect();
                 return;
             }
 
@@ -348,6 +354,8 @@ namespace ThetaUpdaterForWpd
             if (res.ResponseCode != (ushort)MtpResponseCode.OK)
             {
                 writeMessage(Resource.ERROR, string.Format(Resource.COMMAND_EXEC_FAIL, "InitializeDevice", res.ResponseCode));
+                SetPentaxVendorMode(PentaxVendorMode.PentaxVendorModeMTP);
+                disconnect();
                 return;
             }
             disconnect();
@@ -376,6 +384,7 @@ namespace ThetaUpdaterForWpd
             if (res.ResponseCode != (ushort)MtpResponseCode.OK)
             {
                 writeMessage(Resource.ERROR, string.Format(Resource.COMMAND_EXEC_FAIL, "SetPentaxVendorMode", res.ResponseCode));
+                disconnect();
                 return;
             }
 
@@ -387,6 +396,7 @@ namespace ThetaUpdaterForWpd
             if (res.ResponseCode != (ushort)MtpResponseCode.OK)
             {
                 writeMessage(Resource.ERROR, string.Format(Resource.COMMAND_EXEC_FAIL, "SetAdbStatus", res.ResponseCode));
+                disconnect();
                 return;
             }
             disconnect();
@@ -419,6 +429,7 @@ namespace ThetaUpdaterForWpd
             if (res.ResponseCode != (ushort)MtpResponseCode.OK)
             {
                 writeMessage(Resource.ERROR, string.Format(Resource.COMMAND_EXEC_FAIL, "GetDevicePropValue", res.ResponseCode));
+                disconnect();
                 return -1;
             }
             disconnect();
@@ -463,10 +474,12 @@ namespace ThetaUpdaterForWpd
                 if (res.ResponseCode != (ushort)MtpResponseCode.OK)
                 {
                     writeMessage(Resource.ERROR, string.Format(Resource.COMMAND_EXEC_FAIL, "GetDeviceInfo", res.ResponseCode));
+                    disconnect();
                     return;
                 }
                 DeviceInfo deviceInfo = new DeviceInfo(res.Data);
 
+                disconnect();
                 writeMessage(Resource.REBOOT_OK, deviceInfo.VersionToString());
             }
             else
@@ -511,7 +524,7 @@ namespace ThetaUpdaterForWpd
             MtpResponse res = command.Execute((MtpOperationCode)MtpIpCode.GetDevicePropDesc, new uint[1] { (ushort)PtpVendorExtDevicePropCode.BatteryLevel }, null);
             if (res.ResponseCode != (ushort)MtpResponseCode.OK)
             {
-                // The session stays open on this path.
+                disconnect();
                 return ResultCode.BatteryGetFail;
             }
             DevicePropDesc battdesc = new DevicePropDesc(res.Data);

@@ -95,6 +95,16 @@ public class PluginToolTests
         Assert.Equal($"orders\n{Ok}\n3\n1\n3\n2\n", camera.Run(Plugin, "orders"));
     }
 
+    [Fact]
+    public void SetPluginOrdersDataSendsTheOrdersDataset()
+    {
+        using var camera = new Camera("RALVIRIX THETA X");
+        Environment.SetEnvironmentVariable("WPD_DEVICES_DIR", camera.Folder);
+        new ThetaPluginForWin.ThetaPluginForWin(null).SetPluginOrdersData(new WpdMtpLib.PluginOrdersDataset(new uint[] { 2, 3, 1 }));
+        Assert.Equal("GscSetPluginOrders", camera.Received[^1]);
+        Assert.Equal($"orders\n{Ok}\n3\n1\n", camera.Run(Plugin, "orders"));
+    }
+
     [Theory]
     [InlineData(new[] { "3" }, "GscSetPluginOrders 3 4294967295 4294967295", "3\n")]
     [InlineData(new[] { "3", "3", "1" }, "GscSetPluginOrders 3 1 4294967295", "3\n1\n")]
@@ -112,7 +122,7 @@ public class PluginToolTests
     public void CommandLoopKeepsTheSessionAndRepliesInJson()
     {
         using var camera = new Camera();
-        var lines = camera.Loop("devinfo", "info\t2", "setinfo\t2\t1\t1\tgo on", "info\t2", "nonsense").Split('\n');
+        var lines = camera.Loop("devinfo", "info\t2", "setinfo\t2\t1\t1\tgo on", "info\t2", "nonsense", "info\tabc", "handles").Split('\n');
 
         Assert.Equal(new[] { "devinfo", "info", "setinfo", "info" }, new[] { lines[0], lines[2], lines[4], lines[6] });
         var info = JsonNode.Parse(lines[3]);
@@ -122,7 +132,9 @@ public class PluginToolTests
         Assert.Equal(Ok, (string)JsonNode.Parse(lines[5])["status"]);
         Assert.Equal("go on", (string)JsonNode.Parse(lines[7])["commands"]);
         Assert.Equal("unknwon_command", (string)JsonNode.Parse(lines[8])["status"]);
-        Assert.Equal("", lines[9]);
+        // A handle that is not a number gets the same reply, and the loop goes on.
+        Assert.Equal("unknwon_command", (string)JsonNode.Parse(lines[9])["status"]);
+        Assert.Equal("handles", lines[10]);
         // One connect for the whole loop.
         Assert.Single(camera.Received, request => request == "GetDevicePropDesc 20481");
     }
@@ -155,5 +167,6 @@ public class PluginToolTests
         Assert.Equal("error", (string)reply["status"]);
         Assert.Equal("{\"status\": \"command_exec_fail\"}", (string)reply["message"]);
         Assert.Equal("{\"status\": \"unknown\"}\nerror\n{\"status\": \"unknwon_command\"}\n", camera.Run(Plugin, "handles", "extra"));
+        Assert.Equal("{\"status\": \"unknown\"}\nerror\n{\"status\": \"unknwon_command\"}\n", camera.Run(Plugin, "info", "99999999999"));
     }
 }
