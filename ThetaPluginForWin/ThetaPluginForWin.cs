@@ -431,7 +431,6 @@ namespace ThetaPluginForWin
                 {
                     // Other models return up to three handles in the response parameters, with
                     // uint.MaxValue marking the end: for example P1=4, P2=MaxValue gives [4].
-                    handles = new uint[] { 0, 0, 0};
                     if (response.Parameter2 == uint.MaxValue) 
                     {
                         handles = new uint[] { response.Parameter1 };
@@ -474,14 +473,13 @@ namespace ThetaPluginForWin
             // for M40
             if (modelNumber == ModelNumber.ModelNumberM40) 
             {
-                PluginOrdersDataset pid;
                 // M40 takes a count-prefixed list: handles [5, 7] are sent as [2, 5, 7].
                 var handles = new uint[paramHandles.Length + 1];
                 handles[0] = (uint)paramHandles.Length;
                 for (int index = 0; index < paramHandles.Length; ++index) {
-                    handles[index+1] = Convert.ToUInt32(paramHandles[index]);
+                    handles[index+1] = paramHandles[index];
                 }
-                pid = new PluginOrdersDataset(handles);
+                var pid = new PluginOrdersDataset(handles);
                 try {
                     var response = command.Execute((ushort)MtpOperationCode.GscSetPluginOrders, DataPhase.SendData, new uint[] {}, pid.Payload());
                     if (response.ResponseCode != MtpResponseCode.Ok)
@@ -501,14 +499,14 @@ namespace ThetaPluginForWin
                 // uint.MaxValue. paramHandles must hold at least one element, or indexing [0]
                 // throws.
                 var data = new uint[] { uint.MaxValue, uint.MaxValue, uint.MaxValue };
-                data[0] = Convert.ToUInt32(paramHandles[0]);
+                data[0] = paramHandles[0];
                 if (paramHandles.Length >= 2)
                 {
-                    data[1] = Convert.ToUInt32(paramHandles[1]);
+                    data[1] = paramHandles[1];
                 }
                 if (paramHandles.Length >= 3)
                 {
-                    data[2] = Convert.ToUInt32(paramHandles[2]);
+                    data[2] = paramHandles[2];
                 }
                 // Duplicate handles are collapsed: [3, 3, 8] becomes [3, 8, MaxValue], and [3, 8,
                 // 3] becomes [3, 8, MaxValue].
@@ -522,8 +520,7 @@ namespace ThetaPluginForWin
                     data[2] = uint.MaxValue;
                 }
                 try {
-                    var parameter = new uint[] { data[0], data[1], data[2] };
-                    var response = command.Execute(MtpOperationCode.GscSetPluginOrders, parameter);
+                    var response = command.Execute(MtpOperationCode.GscSetPluginOrders, data);
                     if (response.ResponseCode != MtpResponseCode.Ok)
                     {
                         writeStatus(Resource.ERROR, string.Format(Resource.COMMAND_EXEC_FAIL, "SetPluginOrders", response.ResponseCode) );
@@ -603,9 +600,9 @@ namespace ThetaPluginForWin
 
             command.Open(devId);
 
-            // Reading property 0x5001 checks that the opened device actually answers; failure is
-            // reported as device-not-found.
-            var response = command.Execute(MtpOperationCode.GetDevicePropDesc, new uint[] { 0x5001 });
+            // Reading the battery level property checks that the opened device actually answers;
+            // failure is reported as device-not-found.
+            var response = command.Execute(MtpOperationCode.GetDevicePropDesc, new uint[] { (uint)PtpVendorExtDevicePropCode.BatteryLevel });
             if (response.ResponseCode != MtpResponseCode.Ok)
             {
                 command.Close();

@@ -421,8 +421,8 @@ namespace ThetaUpdaterForWpd
             }
 
             uint[] param = new uint[1];
-            // 55352 is 0xD838, the device property read as the debug-bridge status.
-            param[0] = 55352;
+            // 0xD838 is the device property read as the debug-bridge status.
+            param[0] = 0xD838;
 
             MtpResponse res = command.Execute((MtpOperationCode)MtpIpCode.GetDevicePropValue, param, null);
 
